@@ -68,7 +68,7 @@ namespace PelteVik.HubSpot
             try{
                 // The contact is addressed by VID, taken from the earlier e-mail lookup, not by
                 // the e-mail itself.
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://api.hubapi.com/contacts/v1/contact/vid/" + contactVidString + "/profile");
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Endpoints.API_URL + "/contacts/v1/contact/vid/" + contactVidString + "/profile");
                 request.ContentType = "application/json";
                 request.Method = "POST";
                 request.Headers.Add(HttpRequestHeader.Authorization, "Bearer " + api_key);
@@ -101,20 +101,20 @@ namespace PelteVik.HubSpot
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public List<ContactProperty> GetAllContactProperties()
+        public List<HubSpotFieldProperties> GetAllContactProperties()
         {
             HubSpotConnect hConn = new HubSpotConnect();
             // The token is refreshed before the request; its result is not checked, so a failed
             // refresh shows up only as a failed request.
             hConn.GetNewToken();
             Logger iLog = Logger.GetInstance();
-            List<ContactProperty> pfList = new List<ContactProperty>();
+            List<HubSpotFieldProperties> pfList = new List<HubSpotFieldProperties>();
             try
             {
                 HSConfigurationItem config = new ConfigurationManager(RegistryManager.GetPadFilePath()).LoadConfiguration();
                 JavaScriptSerializer jsS = new JavaScriptSerializer();
                 HttpClient client = new HttpClient();
-                HttpRequestMessage httpRequestMessage = new HttpRequestMessage(HttpMethod.Get, @"https://api.hubapi.com/properties/v1/contacts/properties");
+                HttpRequestMessage httpRequestMessage = new HttpRequestMessage(HttpMethod.Get, Endpoints.API_URL + @"/properties/v1/contacts/properties");
                 httpRequestMessage.Headers.Add("Authorization", "Bearer " + config.AccessToken);
                 HttpResponseMessage hrm = client.SendAsync(httpRequestMessage).Result;
                 JavaScriptSerializer jsserializer = new JavaScriptSerializer();
@@ -122,7 +122,7 @@ namespace PelteVik.HubSpot
                 String formCollectionJson = new StreamReader(fcstream, System.Text.Encoding.UTF8).ReadToEnd();
                 List<HubForm> formList = new List<HubForm>();
                 // The response is expected to be a top-level JSON array of property definitions.
-                pfList = jsserializer.Deserialize<List<ContactProperty>>(formCollectionJson);
+                pfList = jsserializer.Deserialize<List<HubSpotFieldProperties>>(formCollectionJson);
                 iLog.Write("Found " + pfList.Count.ToString() + " contact properties.");
             }
             catch (Exception e)
@@ -167,7 +167,7 @@ namespace PelteVik.HubSpot
                 String returnMessage = "";
                 // One page holds at most 50 contacts; the caller pages with offset (vidOffset) and
                 // since (timeOffset), where zero means the parameter is left out.
-                String queryStringUrl = @"https://api.hubapi.com/contacts/v1/lists/recently_updated/contacts/recent?count=" + 50.ToString();
+                String queryStringUrl = Endpoints.API_URL + @"/contacts/v1/lists/recently_updated/contacts/recent?count=" + 50.ToString();
                 JavaScriptSerializer jsSerializer = new JavaScriptSerializer();
                 StringBuilder sb = new StringBuilder();
                 HttpClient client = new HttpClient();
@@ -256,7 +256,7 @@ namespace PelteVik.HubSpot
                 var api_key = (new ConfigurationManager(RegistryManager.GetPadFilePath())).LoadConfiguration().AccessToken;
                 JavaScriptSerializer jsSerializer = new JavaScriptSerializer();
                 // The e-mail is inserted into the path as given, without URL encoding.
-                String queryString = @"https://api.hubapi.com/contacts/v1/contact/email/" + email + "/profile";
+                String queryString = Endpoints.API_URL + @"/contacts/v1/contact/email/" + email + "/profile";
 
                 HttpClient client = new HttpClient();
                 HttpRequestMessage httpRequestMessage = new HttpRequestMessage(HttpMethod.Get, queryString);
