@@ -54,6 +54,7 @@ namespace PelteVik.HubSpot.Tests
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             server = new HubSpotApiServer(port, dataFile);
+            File.Delete(dataFile);
             server.Start();
             Url = "http://127.0.0.1:" + port;
         }
