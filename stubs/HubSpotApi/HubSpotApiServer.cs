@@ -52,8 +52,7 @@ namespace HubSpotApi
                     try { context = listener.GetContext(); }
                     catch (HttpListenerException) { return; }
                     catch (ObjectDisposedException) { return; }
-                    lock (contacts)
-                        Handle(context);
+                    Handle(context);
                 }
             });
             thread.IsBackground = true;
