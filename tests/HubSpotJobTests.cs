@@ -49,14 +49,20 @@ namespace PelteVik.HubSpot.Tests
             string dataFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".json");
             File.WriteAllText(dataFile, new JavaScriptSerializer().Serialize(data));
 
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = FreePort();
             server = new HubSpotApiServer(port, dataFile);
             File.Delete(dataFile);
             server.Start();
             Url = "http://127.0.0.1:" + port;
+        }
+
+        public static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
         }
 
         public void Dispose()
@@ -149,10 +155,7 @@ namespace PelteVik.HubSpot.Tests
         [Fact]
         public void RecentContactsIsNullWhenTokenCannotBeRefreshed()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Environment.SetEnvironmentVariable("HUBSPOT_API_URL", "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port);
-            probe.Stop();
+            Environment.SetEnvironmentVariable("HUBSPOT_API_URL", "http://127.0.0.1:" + StandInApi.FreePort());
             Assert.Null(new HubSpotConnect().Contacts.GetRecentContacts());
         }
     }

@@ -149,17 +149,21 @@ namespace HubSpotApi
             long vidOffset = query["vidOffset"] == null ? long.MaxValue : long.Parse(query["vidOffset"]);
             long timeOffset = query["timeOffset"] == null ? long.MaxValue : long.Parse(query["timeOffset"]);
             List<Dictionary<string, object>> after = contacts
-                .OrderByDescending(c => long.Parse(Property(c, "lastmodifieddate"))).ThenByDescending(c => Convert.ToInt64(c["vid"]))
-                .Where(c => long.Parse(Property(c, "lastmodifieddate")) < timeOffset
-                    || (long.Parse(Property(c, "lastmodifieddate")) == timeOffset && Convert.ToInt64(c["vid"]) < vidOffset))
+                .OrderByDescending(LastModified).ThenByDescending(c => Convert.ToInt64(c["vid"]))
+                .Where(c => LastModified(c) < timeOffset || (LastModified(c) == timeOffset && Convert.ToInt64(c["vid"]) < vidOffset))
                 .ToList();
             List<Dictionary<string, object>> page = after.Take(count).ToList();
             if (page.Count > 0)
             {
                 vidOffset = Convert.ToInt64(page.Last()["vid"]);
-                timeOffset = long.Parse(Property(page.Last(), "lastmodifieddate"));
+                timeOffset = LastModified(page.Last());
             }
             return new Dictionary<string, object> { { "contacts", page }, { "has-more", after.Count > page.Count }, { "vid-offset", vidOffset }, { "time-offset", timeOffset } };
+        }
+
+        private static long LastModified(Dictionary<string, object> contact)
+        {
+            return long.Parse(Property(contact, "lastmodifieddate"));
         }
 
         private static string Property(Dictionary<string, object> contact, string name)
