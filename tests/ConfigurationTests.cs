@@ -12,10 +12,11 @@ namespace PelteVik.HubSpot.Tests
 {
     public class ConfigurationTests
     {
-        // ConfigurationManager lowercases its path and drops spaces, so the folder is lowercase.
+        // A folder name with a space, as Windows' own folders have; ConfigurationManager
+        // lowercases its path, so the folder is lowercase.
         public static string NewSettingsPath()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "peltevikhubspottests");
+            string folder = Path.Combine(Path.GetTempPath(), "peltevik hubspot tests");
             Directory.CreateDirectory(folder);
             return Path.Combine(folder, Guid.NewGuid().ToString("N") + ".xml");
         }
@@ -81,19 +82,17 @@ namespace PelteVik.HubSpot.Tests
         }
 
         [Fact]
-        public void FileWithoutConfigurationEndTagLoadsAsEmptyItem()
+        public void LoadErrorReachesTheCaller()
         {
             string path = NewSettingsPath();
             ConfigurationManager manager = new ConfigurationManager(path);
             HSConfigurationItem item = new HSConfigurationItem();
             item.RefreshToken = "refresh-1";
+            item.ContactPropertiesList.FieldNames.Add("company", "Company Name");
             manager.SaveConfiguration(item);
-            string text = File.ReadAllText(path);
-            File.WriteAllText(path, text.Substring(0, text.IndexOf("</Configuration>")));
+            File.WriteAllText(path, File.ReadAllText(path).Replace("company~Company Name", "company"));
 
-            HSConfigurationItem loaded = manager.LoadConfiguration();
-            Assert.Null(loaded.RefreshToken);
-            Assert.Empty(loaded.FormsList);
+            Assert.ThrowsAny<Exception>(() => manager.LoadConfiguration());
         }
 
         [Fact]
@@ -107,11 +106,18 @@ namespace PelteVik.HubSpot.Tests
         [Fact]
         public void RegistryKeepsPadFilePathAndReadsInstallationPath()
         {
+            Registry.LocalMachine.DeleteSubKeyTree("SOFTWARE\\Isode", false);
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Wow6432Node\\Isode\\M-Switch\\PMail\\Pads"))
+                key.SetValue("File", "/data/32-bit.xml");
+            Assert.Equal("/data/32-bit.xml", RegistryManager.GetPadFilePath());
             RegistryManager.SetPadFilePath("/data/settings.xml");
             Assert.Equal("/data/settings.xml", RegistryManager.GetPadFilePath());
 
-            using (RegistryKey key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Wow6432Node\\Microsoft\\Windows\\CurrentVersion\\Uninstall"))
-                key.SetValue("Automic Connectivity Agent (x64)", "/opt/agent");
+            string uninstall = "SOFTWARE\\Wow6432Node\\Microsoft\\Windows\\CurrentVersion\\Uninstall";
+            Registry.LocalMachine.DeleteSubKeyTree(uninstall, false);
+            Assert.Equal("", RegistryManager.GetActInstallationPath());
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(uninstall + "\\Automic Connectivity Agent (x64)"))
+                key.SetValue("InstallLocation", "/opt/agent");
             Assert.Equal("/opt/agent", RegistryManager.GetActInstallationPath());
         }
     }

@@ -82,10 +82,10 @@ namespace PelteVik.HubSpot.Configuration
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void setPathToConfigFile()
         {
-            // The file path is the given path lowercased with all spaces removed, so "C:\My
-            // Data\Cfg.xml" becomes "c:\mydata\cfg.xml". The loader and saver both use this
-            // derived path, never the original.
-            m_sConfigFile = m_sAppDataPath.ToLower().Replace(" ", "");
+            // The file path is the given path lowercased, so "C:\My Data\Cfg.xml" becomes
+            // "c:\my data\cfg.xml". The loader and saver both use this derived path, never the
+            // original.
+            m_sConfigFile = m_sAppDataPath.ToLower();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public HSConfigurationItem LoadConfiguration()
@@ -170,8 +170,8 @@ namespace PelteVik.HubSpot.Configuration
                         mf = new MappedForm();
                     }
                     // A complete load returns only here, at the Configuration end tag. Reaching
-                    // the end of the file without it, or any exception, gives an empty item
-                    // instead.
+                    // the end of the file without it gives an empty item instead; an exception
+                    // reaches the caller.
                     if (!reader.HasAttributes && reader.NodeType == XmlNodeType.EndElement && reader.Name == "Configuration")
                     {
                         reader.Close();
@@ -193,10 +193,10 @@ namespace PelteVik.HubSpot.Configuration
                 }
             }
             catch
-            {}
+            { reader.Close(); throw; }
             reader.Close();
-            // Reached after an exception or a file with no Configuration end tag. The caller gets
-            // a new item, not the partly filled one.
+            // Reached after a file with no Configuration end tag. The caller gets a new item, not
+            // the partly filled one.
             return new HSConfigurationItem();
         }
         /// <summary>

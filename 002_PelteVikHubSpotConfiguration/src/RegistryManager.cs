@@ -19,7 +19,7 @@ namespace PelteVik.HubSpot.Configuration
                 _Wow64Key.GetSubKeyNames();
             }
 
-            RegistryKey _Key = _LocalMachine.OpenSubKey("SOFTWARE\\Isode\\M-Switch\\PMail\\Pads");
+            RegistryKey _Key = _LocalMachine.OpenSubKey("SOFTWARE\\Isode\\M-Switch\\PMail\\Pads") ?? _Wow64Key;
             if (_Key == null)
             {
                 return "";
@@ -42,11 +42,12 @@ namespace PelteVik.HubSpot.Configuration
         {
             RegistryKey _Key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Isode\\M-Switch\\PMail\\Pads");
             _Key.SetValue("File", strFilePath);
+            _Key.Close();
         }
 
         public static string GetActInstallationPath()
         {
-            return Registry.GetValue(Registry.LocalMachine.OpenSubKey("SOFTWARE\\Wow6432Node\\Microsoft\\Windows\\CurrentVersion\\Uninstall").ToString(), "Automic Connectivity Agent (x64)", null).ToString();
+            return (string)Registry.GetValue(Registry.LocalMachine.Name + "\\SOFTWARE\\Wow6432Node\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\Automic Connectivity Agent (x64)", "InstallLocation", "") ?? "";
         }
         #endregion
     }
