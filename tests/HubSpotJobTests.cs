@@ -87,12 +87,20 @@ namespace PelteVik.HubSpot.Tests
         }
 
         [Fact]
-        public void TokenRefreshSavesNewAccessToken()
+        public void TokenRefreshSavesNewAccessTokenOnlyWhenAccepted()
         {
             Assert.True(new HubSpotConnect().GetNewToken());
-            HSConfigurationItem item = new ConfigurationManager(settingsPath).LoadConfiguration();
+            ConfigurationManager manager = new ConfigurationManager(settingsPath);
+            HSConfigurationItem item = manager.LoadConfiguration();
             Assert.False(String.IsNullOrEmpty(item.AccessToken));
             Assert.Equal(StandInApi.RefreshToken, item.RefreshToken);
+
+            item.RefreshToken = "revoked-refresh-token";
+            manager.SaveConfiguration(item);
+            Assert.False(new HubSpotConnect().GetNewToken());
+            HSConfigurationItem kept = manager.LoadConfiguration();
+            Assert.Equal("revoked-refresh-token", kept.RefreshToken);
+            Assert.Equal(item.AccessToken, kept.AccessToken);
         }
 
         [Fact]

@@ -220,9 +220,8 @@ namespace PelteVik.HubSpot
                                 propKey = innerProp.ToString();
 
                                 // Each property entry is an object and only its "value" field is
-                                // kept; a null value makes ToString throw, which ends the whole
-                                // loop in the catch below and returns whatever was filled so far.
-                                propValue = (((Hashtable)propTable[innerProp])["value"]).ToString();
+                                // kept; a null value is kept as an empty string.
+                                propValue = Convert.ToString(((Hashtable)propTable[innerProp])["value"]);
 
                                 returned.Contacts[i].Properties.Add(propKey, propValue);
                             }
@@ -283,7 +282,7 @@ namespace PelteVik.HubSpot
                     String propKey = "";
                     String propValue = "";
                     propKey = prop.ToString();
-                    propValue = (((Hashtable)forms[prop])["value"]).ToString();
+                    propValue = Convert.ToString(((Hashtable)forms[prop])["value"]);
 
                     returned.Properties.Add(propKey, propValue);
                 }

@@ -31,8 +31,8 @@ namespace PelteVik.HubSpot
         }
 
         /// <summary>
-        /// Exchanges the stored refresh token for new tokens and saves both; returns false only
-        /// when an exception is thrown.
+        /// Exchanges the stored refresh token for new tokens and saves both; returns false when
+        /// the server refuses the refresh or an exception is thrown.
         /// </summary>
         public bool GetNewToken()
         {
@@ -62,20 +62,16 @@ namespace PelteVik.HubSpot
                 HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, Endpoints.BASE_URL);
                 request.Content = new FormUrlEncodedContent(parameters);
                 var response = client.SendAsync(request).Result;
+                response.EnsureSuccessStatusCode();
 
 
                 //We will now have valid responses if the request was successful.
 
                 JavaScriptSerializer JSS2 = new JavaScriptSerializer();
                 string allData = new StreamReader(response.Content.ReadAsStreamAsync().Result, Encoding.UTF8).ReadToEnd();
-                // The status code is never checked, so an error body deserializes into an OAuth
-                // object whose token fields may be null.
                 OAuth responseData = JSS2.Deserialize<OAuth>(allData);
 
-                //If this were an actual application and not just a proof-of-concept/example, you would want to tweak this behavior to depend on response.IsSuccessStatusCode.
                 configItem.AccessToken = responseData.access_token;
-                // Both tokens are overwritten together, so a failed response can replace the saved
-                // refresh token with null.
                 configItem.RefreshToken = responseData.refresh_token;
 
                 // Saving after assignment means the next load returns the new tokens.
@@ -84,8 +80,8 @@ namespace PelteVik.HubSpot
                 log.Write("Retrieving new acess token. . . 200 CODE");
 
                  
-                // True means the request and save completed without an exception, not that the
-                // server accepted the refresh.
+                // True means the server accepted the refresh and the save completed without an
+                // exception.
                 return true;
 
 
