@@ -87,7 +87,6 @@ namespace PelteVik.HubSpot.Tests
             string path = NewSettingsPath();
             ConfigurationManager manager = new ConfigurationManager(path);
             HSConfigurationItem item = new HSConfigurationItem();
-            item.RefreshToken = "refresh-1";
             item.ContactPropertiesList.FieldNames.Add("company", "Company Name");
             manager.SaveConfiguration(item);
             File.WriteAllText(path, File.ReadAllText(path).Replace("company~Company Name", "company"));
