@@ -5,8 +5,6 @@ using System.Xml;
 
 using PelteVik.HubSpot.Structures;
 
-using System.Runtime.CompilerServices;
-
 namespace PelteVik.HubSpot.Configuration
 {
     /// <summary>
@@ -19,7 +17,6 @@ namespace PelteVik.HubSpot.Configuration
         private HSConfigurationItem m_HSConfigurationItem;
         private string m_sAppDataPath;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ConfigurationManager(string appDataPath)
         {
             m_sAppDataPath = appDataPath;
@@ -79,7 +76,6 @@ namespace PelteVik.HubSpot.Configuration
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void setPathToConfigFile()
         {
             // The file path is the given path lowercased, so "C:\My Data\Cfg.xml" becomes
@@ -87,7 +83,6 @@ namespace PelteVik.HubSpot.Configuration
             // original.
             m_sConfigFile = m_sAppDataPath.ToLower();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public HSConfigurationItem LoadConfiguration()
         {
             XmlReader reader;
@@ -202,7 +197,6 @@ namespace PelteVik.HubSpot.Configuration
         /// <summary>
         /// Rewrites the whole file from the given item, replacing whatever was there.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SaveConfiguration(HSConfigurationItem configuration)
         {
             try

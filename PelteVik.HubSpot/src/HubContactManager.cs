@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -22,7 +21,6 @@ namespace PelteVik.HubSpot
    {
        private ConfigurationManager configurationManager;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public HubContactManager()
         {
             configurationManager = new ConfigurationManager(RegistryManager.GetPadFilePath());
@@ -33,7 +31,6 @@ namespace PelteVik.HubSpot
         /// Appends one property name/value pair to the list and returns the same list; despite the
         /// parameter names, the first is the property name and the second its value.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private ContactPropertyList SetContactPropCustomer(ContactPropertyList propertyList, String firstname = "lifecyclestage", String lastname = "customer")
         {
             propertyList.properties.Add(new PropertyValuePair());
@@ -43,7 +40,6 @@ namespace PelteVik.HubSpot
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool SetContactAsCustomer(String email)
         {  
             String contactVidString = "";
@@ -100,7 +96,6 @@ namespace PelteVik.HubSpot
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<HubSpotFieldProperties> GetAllContactProperties()
         {
             HubSpotConnect hConn = new HubSpotConnect();
@@ -135,7 +130,6 @@ namespace PelteVik.HubSpot
             return pfList;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ContactList GetRecentContacts(long offset = 0, long since = 0)
         {
             HSConfigurationItem hsConfigData;
@@ -242,7 +236,6 @@ namespace PelteVik.HubSpot
             return returned;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public contacts GetContactByEmail(String email)
         {
             // Refreshes the access token that is then read back from configuration below.
