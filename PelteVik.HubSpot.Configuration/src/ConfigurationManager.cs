@@ -91,7 +91,6 @@ namespace PelteVik.HubSpot.Configuration
             string strLastRun;
             DateTime dtLastRunDate;
             string[] strings;
-            HSConfigurationItem o;
             string[] values;
 
             // Each load starts from a fresh item, so settings absent from the file keep their type
@@ -172,8 +171,7 @@ namespace PelteVik.HubSpot.Configuration
                         reader.Close();
                         m_HSConfigurationItem.FormsList = mfList;
                         m_HSConfigurationItem.ContactPropertiesList = contactMap;
-                        o = m_HSConfigurationItem;
-                        return o;
+                        return m_HSConfigurationItem;
                     }
                     // Contact mappings all go into one shared MappedForm, using the same key~value
                     // format as form mappings.
@@ -208,51 +206,51 @@ namespace PelteVik.HubSpot.Configuration
                 writer.WriteStartElement("Configuration");
                 writer.WriteStartElement("Setting");
                 writer.WriteAttributeString("Type", "ActDatabasePath");
-                writer.WriteValue((string) (configuration.ActDatabasePath));
+                writer.WriteValue(configuration.ActDatabasePath);
                 writer.WriteEndElement();
                 writer.WriteStartElement("Setting");
                 writer.WriteAttributeString("Type", "UserName");
-                writer.WriteValue((string) (configuration.UserName));
+                writer.WriteValue(configuration.UserName);
                 writer.WriteEndElement();
                 writer.WriteStartElement("Setting");
                 writer.WriteAttributeString("Type", "Password");
-                writer.WriteValue((string) (configuration.Password));
+                writer.WriteValue(configuration.Password);
                 writer.WriteEndElement();
                 writer.WriteStartElement("Setting");
                 writer.WriteAttributeString("Type", "QueryFrequency");
-                writer.WriteValue((int) (configuration.QueryFrequency));
+                writer.WriteValue(configuration.QueryFrequency);
                 writer.WriteEndElement();
                 writer.WriteStartElement("Setting");
                 writer.WriteAttributeString("Type", "Code");
-                writer.WriteValue((string) (configuration.Code));
+                writer.WriteValue(configuration.Code);
                 writer.WriteEndElement();
                 writer.WriteStartElement("Setting");
                 writer.WriteAttributeString("Type", "AccessToken");
-                writer.WriteValue((string) (configuration.AccessToken));
+                writer.WriteValue(configuration.AccessToken);
                 writer.WriteEndElement();
                 writer.WriteStartElement("Setting");
                 writer.WriteAttributeString("Type", "RefreshToken");
-                writer.WriteValue((string) (configuration.RefreshToken));
+                writer.WriteValue(configuration.RefreshToken);
                 writer.WriteEndElement();
                 writer.WriteStartElement("Setting");
                 writer.WriteAttributeString("Type", "MarkAsCustomerBasedOnID");
-                writer.WriteValue((bool) (configuration.MarkAsCustomerBasedOnID));
+                writer.WriteValue(configuration.MarkAsCustomerBasedOnID);
                 writer.WriteEndElement();
                 writer.WriteStartElement("Setting");
                 writer.WriteAttributeString("Type", "CloseWhenIDContains");
-                writer.WriteValue((string) (configuration.CloseWhenIDContains));
+                writer.WriteValue(configuration.CloseWhenIDContains);
                 writer.WriteEndElement();
                 writer.WriteStartElement("Setting");
                 writer.WriteAttributeString("Type", "ServiceLastRun");
                 // The last-run time is stored as current-culture text so that DateTime.Parse in
                 // LoadConfiguration can read it back.
-                writer.WriteValue((string) ((DateTime) (configuration.ServiceLastRun)).ToString());
+                writer.WriteValue(configuration.ServiceLastRun.ToString());
                 writer.WriteEndElement();
                 writer.WriteStartElement("Setting");
                 // The forms are nested inside a Setting with Type FormsList. The loader matches no
                 // such Type. It picks up the forms by their MappedForm end tags.
                 writer.WriteAttributeString("Type", "FormsList");
-                foreach (MappedForm form in (System.Collections.Generic.List<MappedForm>) (configuration.FormsList))
+                foreach (MappedForm form in configuration.FormsList)
                 {
                     writer.WriteStartElement("MappedForm");
                     // The form name is also written as an attribute here. The loader ignores it
@@ -260,11 +258,11 @@ namespace PelteVik.HubSpot.Configuration
                     writer.WriteAttributeString("Type", form.Name);
                     writer.WriteStartElement("FormProperty");
                     writer.WriteAttributeString("Type", "Name");
-                    writer.WriteValue((string) (form.Name));
+                    writer.WriteValue(form.Name);
                     writer.WriteEndElement();
                     writer.WriteStartElement("FormProperty");
                     writer.WriteAttributeString("Type", "guid");
-                    writer.WriteValue((string) (form.guid));
+                    writer.WriteValue(form.guid);
                     writer.WriteEndElement();
                     foreach (KeyValuePair<string,string> formPair in form.FieldNames)
                     {
@@ -282,7 +280,7 @@ namespace PelteVik.HubSpot.Configuration
                 writer.WriteAttributeString("Type", "ContactPropertyMapping");
                 // ContactPropertiesList is written as a set of key~value pairs under a single
                 // Setting, and read back into one MappedForm.
-                foreach (KeyValuePair<string, string> contactOverWritePair in ((MappedForm)configuration.ContactPropertiesList).FieldNames)
+                foreach (KeyValuePair<string, string> contactOverWritePair in configuration.ContactPropertiesList.FieldNames)
                 {
                     writer.WriteStartElement("ContactProperty");
                     writer.WriteAttributeString("Type", "PropertyMap");
