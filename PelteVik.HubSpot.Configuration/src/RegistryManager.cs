@@ -13,11 +13,6 @@ namespace PelteVik.HubSpot.Configuration
         {
             RegistryKey _LocalMachine = Registry.LocalMachine;
             RegistryKey _Wow64Key = _LocalMachine.OpenSubKey("SOFTWARE\\Wow6432Node\\Isode\\M-Switch\\PMail\\Pads");
-            if (_Wow64Key != null)
-            {
-                _Wow64Key.GetSubKeyNames();
-            }
-
             RegistryKey _Key = _LocalMachine.OpenSubKey("SOFTWARE\\Isode\\M-Switch\\PMail\\Pads") ?? _Wow64Key;
             if (_Key == null)
             {
