@@ -35,10 +35,6 @@ namespace PelteVik.HubSpot
                 //We need to load our current configuration, which will contain the CurrentAccount and AccessToken we'll be using for authentication during this session.
                 ConfigurationManager config = new ConfigurationManager(RegistryManager.GetPadFilePath());
                 HSConfigurationItem configItem = config.LoadConfiguration();
-                JavaScriptSerializer JSS = new JavaScriptSerializer();
-
-                StringBuilder url = new StringBuilder();
-                url.Append(Endpoints.BASE_URL);
 
                 //To set a header, use the SendAsync message with HttpRequestMessage Headers.
                 HttpClient client = new HttpClient();
@@ -53,15 +49,14 @@ namespace PelteVik.HubSpot
                 var response = client.SendAsync(request).Result;
 
 
-                JavaScriptSerializer JSS2 = new JavaScriptSerializer();
+                JavaScriptSerializer JSS = new JavaScriptSerializer();
                 // The body is read whatever the status code, so an error response reaches the
                 // deserializer.
                 string allData = new StreamReader(response.Content.ReadAsStreamAsync().Result, Encoding.UTF8).ReadToEnd();
                 
-                List<HubForm> ret = new List<HubForm>();
                 // An error body that is not a JSON list throws here; a literal "null" body leaves
                 // ret null and makes the count line throw.
-                ret = JSS2.Deserialize<List<HubForm>>(allData);
+                List<HubForm> ret = JSS.Deserialize<List<HubForm>>(allData);
                 log.Write("Retrieved " + ret.Count.ToString() + " forms.");
 
                 return ret;

@@ -40,10 +40,6 @@ namespace PelteVik.HubSpot
             {
                 ConfigurationManager config = new ConfigurationManager(RegistryManager.GetPadFilePath());
                 HSConfigurationItem configItem = config.LoadConfiguration();
-                JavaScriptSerializer JSS = new JavaScriptSerializer();
-
-                StringBuilder url = new StringBuilder();
-                url.Append(Endpoints.BASE_URL);
 
 
                 List<KeyValuePair<string, string>> parameters = new List<KeyValuePair<string, string>>();
@@ -67,9 +63,9 @@ namespace PelteVik.HubSpot
 
                 //We will now have valid responses if the request was successful.
 
-                JavaScriptSerializer JSS2 = new JavaScriptSerializer();
+                JavaScriptSerializer JSS = new JavaScriptSerializer();
                 string allData = new StreamReader(response.Content.ReadAsStreamAsync().Result, Encoding.UTF8).ReadToEnd();
-                OAuth responseData = JSS2.Deserialize<OAuth>(allData);
+                OAuth responseData = JSS.Deserialize<OAuth>(allData);
 
                 configItem.AccessToken = responseData.access_token;
                 configItem.RefreshToken = responseData.refresh_token;
