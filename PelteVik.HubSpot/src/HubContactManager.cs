@@ -5,14 +5,12 @@ using System.Diagnostics;
 using System.Text;
 using System.IO;
 using System.Net;
-using System.Web;
 using PelteVik.HubSpot.Configuration;
 using PelteVik.HubSpot.Structures;
 using System.Web.Script.Serialization;
 using System.Runtime.Serialization.Json;
 using PelteVik.Utilities;
 using System.Net.Http;
-using PelteVik.HubSpot;
 
 namespace PelteVik.HubSpot
 {
@@ -107,7 +105,6 @@ namespace PelteVik.HubSpot
             try
             {
                 HSConfigurationItem config = new ConfigurationManager(RegistryManager.GetPadFilePath()).LoadConfiguration();
-                JavaScriptSerializer jsS = new JavaScriptSerializer();
                 HttpClient client = new HttpClient();
                 HttpRequestMessage httpRequestMessage = new HttpRequestMessage(HttpMethod.Get, Endpoints.API_URL + @"/properties/v1/contacts/properties");
                 httpRequestMessage.Headers.Add("Authorization", "Bearer " + config.AccessToken);
@@ -115,7 +112,6 @@ namespace PelteVik.HubSpot
                 JavaScriptSerializer jsserializer = new JavaScriptSerializer();
                 Stream fcstream = hrm.Content.ReadAsStreamAsync().Result;
                 String formCollectionJson = new StreamReader(fcstream, System.Text.Encoding.UTF8).ReadToEnd();
-                List<HubForm> formList = new List<HubForm>();
                 // The response is expected to be a top-level JSON array of property definitions.
                 pfList = jsserializer.Deserialize<List<HubSpotFieldProperties>>(formCollectionJson);
                 iLog.Write("Found " + pfList.Count.ToString() + " contact properties.");
@@ -148,9 +144,6 @@ namespace PelteVik.HubSpot
                 return null;
             }
             hsConfigData = configurationManager.LoadConfiguration();
-            // sinceTime is computed from QueryFrequency minutes before now but is not sent; only
-            // the since argument becomes timeOffset.
-            long sinceTime = DateConverter.GetUnixTime(DateTime.Now - TimeSpan.FromMinutes(hsConfigData.QueryFrequency));
             api_key = hsConfigData.AccessToken;
 
             // On any failure below, an empty or partly filled ContactList is returned rather than
@@ -162,8 +155,6 @@ namespace PelteVik.HubSpot
                 // One page holds at most 50 contacts; the caller pages with offset (vidOffset) and
                 // since (timeOffset), where zero means the parameter is left out.
                 String queryStringUrl = Endpoints.API_URL + @"/contacts/v1/lists/recently_updated/contacts/recent?count=" + 50.ToString();
-                JavaScriptSerializer jsSerializer = new JavaScriptSerializer();
-                StringBuilder sb = new StringBuilder();
                 HttpClient client = new HttpClient();
 
                 // Add parameters to the query
@@ -180,7 +171,6 @@ namespace PelteVik.HubSpot
                 HttpRequestMessage httpRequestMessage = new HttpRequestMessage(HttpMethod.Get, queryStringUrl);
                 httpRequestMessage.Headers.Add("Authorization", "Bearer " + api_key);
                 HttpResponseMessage hrm = client.SendAsync(httpRequestMessage).Result;
-                JavaScriptSerializer jsserializer = new JavaScriptSerializer();
                 Stream fcstream = hrm.Content.ReadAsStreamAsync().Result;
 
                 returnMessage = new StreamReader(fcstream, System.Text.Encoding.UTF8).ReadToEnd();
@@ -231,7 +221,6 @@ namespace PelteVik.HubSpot
                     log2.WriteEntry(ex.Message, EventLogEntryType.Error);
                 }
             }
-            DateTime fetchDate = DateConverter.GetDateTime(1372436349189);
 
             return returned;
         }
@@ -246,7 +235,6 @@ namespace PelteVik.HubSpot
             try
             {
                 var api_key = (new ConfigurationManager(RegistryManager.GetPadFilePath())).LoadConfiguration().AccessToken;
-                JavaScriptSerializer jsSerializer = new JavaScriptSerializer();
                 // The e-mail is inserted into the path as given, without URL encoding.
                 String queryString = Endpoints.API_URL + @"/contacts/v1/contact/email/" + email + "/profile";
 
@@ -254,7 +242,6 @@ namespace PelteVik.HubSpot
                 HttpRequestMessage httpRequestMessage = new HttpRequestMessage(HttpMethod.Get, queryString);
                 httpRequestMessage.Headers.Add("Authorization", "Bearer " + api_key);
                 HttpResponseMessage hrm = client.SendAsync(httpRequestMessage).Result;
-                JavaScriptSerializer jsserializer = new JavaScriptSerializer();
                 Stream fcstream = hrm.Content.ReadAsStreamAsync().Result;
 
                 string returnMessage = new StreamReader(fcstream, System.Text.Encoding.UTF8).ReadToEnd();
@@ -263,8 +250,8 @@ namespace PelteVik.HubSpot
                 byte[] resByteArray = Encoding.Unicode.GetBytes(returnMessage);
                 MemoryStream ms = new MemoryStream(resByteArray);
 
-                DataContractJsonSerializer dataContractJsonSerializer = new DataContractJsonSerializer(typeof(PelteVik.HubSpot.Structures.contacts));
-                returned = (PelteVik.HubSpot.Structures.contacts)dataContractJsonSerializer.ReadObject(ms);
+                DataContractJsonSerializer dataContractJsonSerializer = new DataContractJsonSerializer(typeof(contacts));
+                returned = (contacts)dataContractJsonSerializer.ReadObject(ms);
 
                 // A second, loose parse supplies the "properties" object, whose entries each hold
                 // their text under "value"; only that value is kept, keyed by property name.
