@@ -26,14 +26,13 @@ namespace PelteVik.HubSpot
 
 
         /// <summary>
-        /// Appends one property name/value pair to the list and returns the same list; despite the
-        /// parameter names, the first is the property name and the second its value.
+        /// Appends one property name/value pair to the list and returns the same list.
         /// </summary>
-        private ContactPropertyList SetContactPropCustomer(ContactPropertyList propertyList, String firstname = "lifecyclestage", String lastname = "customer")
+        private ContactPropertyList SetContactPropCustomer(ContactPropertyList propertyList, String propertyName = "lifecyclestage", String propertyValue = "customer")
         {
             propertyList.properties.Add(new PropertyValuePair());
-            propertyList.properties[propertyList.properties.Count - 1].property = firstname;
-            propertyList.properties[propertyList.properties.Count - 1].value = lastname;
+            propertyList.properties[propertyList.properties.Count - 1].property = propertyName;
+            propertyList.properties[propertyList.properties.Count - 1].value = propertyValue;
             return propertyList;
         }
 
@@ -111,9 +110,9 @@ namespace PelteVik.HubSpot
                 HttpResponseMessage hrm = client.SendAsync(httpRequestMessage).Result;
                 JavaScriptSerializer jsserializer = new JavaScriptSerializer();
                 Stream fcstream = hrm.Content.ReadAsStreamAsync().Result;
-                String formCollectionJson = new StreamReader(fcstream, System.Text.Encoding.UTF8).ReadToEnd();
+                String propertiesJson = new StreamReader(fcstream, System.Text.Encoding.UTF8).ReadToEnd();
                 // The response is expected to be a top-level JSON array of property definitions.
-                pfList = jsserializer.Deserialize<List<HubSpotFieldProperties>>(formCollectionJson);
+                pfList = jsserializer.Deserialize<List<HubSpotFieldProperties>>(propertiesJson);
                 iLog.Write("Found " + pfList.Count.ToString() + " contact properties.");
             }
             catch (Exception e)
@@ -186,16 +185,16 @@ namespace PelteVik.HubSpot
                 // serializer does not fill the per-contact property dictionaries; index i here is
                 // assumed to match the same position in returned.Contacts.
                 Hashtable jsonArrayTable = (Hashtable)Procurios.Public.JsonDeserializer.JsonDecode(returnMessage);
-                ArrayList forms = (ArrayList)jsonArrayTable["contacts"];
-                for (int i = 0; i < forms.Count; i++)
+                ArrayList contactArray = (ArrayList)jsonArrayTable["contacts"];
+                for (int i = 0; i < contactArray.Count; i++)
                 {
                     var returnedContact = returned.Contacts[i];
-                    Hashtable singleForm = (Hashtable)forms[i];
-                    foreach (var prop in singleForm.Keys)
+                    Hashtable singleContact = (Hashtable)contactArray[i];
+                    foreach (var prop in singleContact.Keys)
                     {
                         if (prop.ToString() == "properties")
                         {
-                            Hashtable propTable = (Hashtable)singleForm[prop];
+                            Hashtable propTable = (Hashtable)singleContact[prop];
                             foreach (var innerProp in propTable.Keys)
                             {
                                 String propKey = "";
@@ -207,7 +206,7 @@ namespace PelteVik.HubSpot
                                 // kept; a null value is kept as an empty string.
                                 propValue = Convert.ToString(((Hashtable)propTable[innerProp])["value"]);
 
-                                returned.Contacts[i].Properties.Add(propKey, propValue);
+                                returnedContact.Properties.Add(propKey, propValue);
                             }
                         }
                     }
@@ -256,13 +255,13 @@ namespace PelteVik.HubSpot
                 // A second, loose parse supplies the "properties" object, whose entries each hold
                 // their text under "value"; only that value is kept, keyed by property name.
                 Hashtable jsonArrayTable = (Hashtable)Procurios.Public.JsonDeserializer.JsonDecode(returnMessage);
-                Hashtable forms = (Hashtable)jsonArrayTable["properties"];
-                foreach (var prop in forms.Keys)
+                Hashtable propTable = (Hashtable)jsonArrayTable["properties"];
+                foreach (var prop in propTable.Keys)
                 {
                     String propKey = "";
                     String propValue = "";
                     propKey = prop.ToString();
-                    propValue = Convert.ToString(((Hashtable)forms[prop])["value"]);
+                    propValue = Convert.ToString(((Hashtable)propTable[prop])["value"]);
 
                     returned.Properties.Add(propKey, propValue);
                 }
