@@ -7,7 +7,7 @@ using PelteVik.HubSpot.Structures;
 namespace PelteVik.HubSpot.Example
 {
     /// <summary>
-    /// Runs the library's jobs in order: mono Example.exe settings-file refresh-token e-mail
+    /// Runs the library's calls in order: mono Example.exe settings-file refresh-token e-mail
     /// </summary>
     public class Program
     {

@@ -71,11 +71,11 @@ namespace PelteVik.HubSpot.Tests
         }
     }
 
-    public class HubSpotJobTests : IClassFixture<StandInApi>
+    public class HubSpotConnectTests : IClassFixture<StandInApi>
     {
         private readonly string settingsPath;
 
-        public HubSpotJobTests(StandInApi api)
+        public HubSpotConnectTests(StandInApi api)
         {
             Environment.SetEnvironmentVariable("HUBSPOT_API_URL", api.Url);
             settingsPath = ConfigurationTests.NewSettingsPath();
